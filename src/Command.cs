@@ -1,0 +1,52 @@
+using UnityEngine;
+using System;
+using System.Reflection;
+using System.Collections.Generic;
+
+[AttributeUsage(System.AttributeTargets.Method)]
+public class Command : Attribute
+{
+    public string InputName;
+    public string description;
+    public bool hostOnly;
+
+
+    // Runtime Purpose
+    public MonoBehaviour script;
+    public MethodInfo method;
+    public List<ParameterInfo> Params = new List<ParameterInfo>();
+
+    /// <summary>
+    /// Parameters without defaults, e.g. (int a, int b = 2) gives 1.
+    /// </summary>
+    public int compulsoryParamCount
+    {
+        get
+        {
+            int a = 0;
+            for (int b = 0; b < Params.Count; b++)
+            {
+                if (!Params[b].IsOptional)
+                {
+                    a++;
+                }
+            }
+            return a;
+        }
+    }
+
+    public Command(string n, string desc, bool hOnly = false)
+    {
+        InputName = n;
+        description = desc;
+        hostOnly = hOnly;
+
+    }
+
+    public Command()
+    {
+        InputName = "";
+
+
+    }
+}
