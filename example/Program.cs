@@ -28,10 +28,10 @@ public static class Program
         }
         PhotonNetwork.OtherClientJoins("Bob", game.playerPrefab.name);
         Console.WriteLine("Chat: " + OneLine(CChat.messages));
-        for (float end = Time.time + duration + 30f; SceneManagerHelper.ActiveSceneName != "Reload" && Time.time < end;)
+        for (int tick = 1; SceneManagerHelper.ActiveSceneName != "Reload" && tick <= 2 * duration + 60; tick++)
         {
             Engine.Run(0.5f);
-            if (Time.frameCount % 250 == 0 || SceneManagerHelper.ActiveSceneName == "Reload")
+            if (tick % 10 == 0 || SceneManagerHelper.ActiveSceneName == "Reload")
             {
                 Show(game);
             }
