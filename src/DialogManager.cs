@@ -12,7 +12,6 @@ public static class DialogManager
 
     public static string title;
     public static string text;
-    public static DialogType type;
     public static bool isOpen;
     static Action onYes;
     static Action onNo;
@@ -21,7 +20,6 @@ public static class DialogManager
     {
         title = dialogTitle;
         text = dialogText;
-        type = dialogType;
         onYes = yes;
         onNo = no;
         isOpen = true;

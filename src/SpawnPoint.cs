@@ -12,7 +12,7 @@ public class SpawnPoint : MonoBehaviour
     public static List<SpawnPoint> points = new List<SpawnPoint>();
 
     // Points closer than this to a living player are not isolated.
-    public static float isolatedDistance = 10f;
+    const float isolatedDistance = 10f;
 
     void OnEnable()
     {
