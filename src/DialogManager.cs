@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The pop-up dialog: holds the open one and runs the answer that its buttons give.
+/// The pop-up dialog: holds the open one's answers and runs the answer that its buttons give.
 /// </summary>
 public static class DialogManager
 {
@@ -10,16 +10,12 @@ public static class DialogManager
         YesNoDialog
     }
 
-    public static string title;
-    public static string text;
-    public static bool isOpen;
+    static bool isOpen;
     static Action onYes;
     static Action onNo;
 
     public static void PopUpDialog(string dialogTitle, string dialogText, DialogType dialogType, Action yes, Action no)
     {
-        title = dialogTitle;
-        text = dialogText;
         onYes = yes;
         onNo = no;
         isOpen = true;

@@ -232,7 +232,7 @@ namespace UnityEngine
         // The maximum is excluded.
         public static int Range(int min, int max)
         {
-            return max > min ? random.Next(min, max) : min;
+            return random.Next(min, max);
         }
 
         public static float Range(float min, float max)
