@@ -56,8 +56,7 @@ public class AmmoUI : MonoBehaviour
                         instance.imageIndicator.enabled = false;
                     }
                 }
-
-                if (instance.tmpText != null)
+                else if (instance.tmpText != null)
                 {
                     instance.tmpText.text = (amount == 0 ? "<color=red>" : string.Empty) + amount + (amount == 0 ? "</color>" : string.Empty) + "<size=7>/" + a + "</size>";
                 }

@@ -221,10 +221,10 @@ public class BoxBot : Pathfinding
         }
 
         // The blast radius of 2.75 is larger than the contact range of 2, so the player that set
-        // it off is always caught.
+        // it off is always caught. Players already dead are not killed again.
         for (int i = 0; i < CPlayerManager.playersList.Count; i++)
         {
-            if (Get.DistanceTo(transform, CPlayerManager.playersList[i].transform) < 2.75f)
+            if (Get.DistanceTo(transform, CPlayerManager.playersList[i].transform) < 2.75f && !CPlayerManager.playersList[i].Dead)
             {
                 Transform explode2 = explodeBox.Spawn();
                 explode2.transform.position = CPlayerManager.playersList[i].transform.position;

@@ -189,12 +189,12 @@ public class CGameManager : Photon.MonoBehaviour
 	private StringBuilder scoreDeathsBuilder = new StringBuilder();
 	
 	/// <summary>
-	/// Each line of the file is one entry. This needs boxPuns set, which only happens when
-	/// boxPunsFile is assigned.
+	/// Each line of the file is one entry. Without a boxPunsFile there are no puns, and this gives
+	/// an empty text.
 	/// </summary>
 	public string GetBoxPun()
 	{
-		return boxPuns[UnityEngine.Random.Range(0, boxPuns.Length)];
+		return boxPuns == null ? string.Empty : boxPuns[UnityEngine.Random.Range(0, boxPuns.Length)];
 	}
 	
 	public void SetGameModeInfo()
