@@ -17,16 +17,16 @@ public class AmmoUI : MonoBehaviour
     void Start()
     {
         instance = this;
-        int a = 3;
+        int maxAmmo = 3;
         if (CPlayerManager.myPlayer != null)
         {
-            a = CPlayerManager.myPlayer.maxAmmo;
+            maxAmmo = CPlayerManager.myPlayer.maxAmmo;
         }
         if (tmpText != null)
         {
             // Starts full, e.g. maxAmmo 6 shows "6/6" with the "/6" drawn smaller.
-            tmpText.text = a + "<size=7>/" + a + "</size>";
-            lastAmmo = a;
+            tmpText.text = maxAmmo + "<size=7>/" + maxAmmo + "</size>";
+            lastAmmo = maxAmmo;
             if (instance.imageIndicator)
             {
                 instance.imageIndicator.fillAmount = 1;
@@ -41,14 +41,14 @@ public class AmmoUI : MonoBehaviour
             // Pass force to redraw an unchanged amount, such as after maxAmmo changes.
             if (amount != lastAmmo || force)
             {
-                int a = 10;
+                int maxAmmo = 10;
                 if (CPlayerManager.myPlayer != null)
                 {
-                    a = CPlayerManager.myPlayer.maxAmmo;
+                    maxAmmo = CPlayerManager.myPlayer.maxAmmo;
                 }
                 lastAmmo = amount;
 
-                if ((amount == 0 && a == 0) || 0 == a)
+                if (maxAmmo == 0)
                 {
                     instance.tmpText.text = string.Empty;
                     if (instance.imageIndicator && instance.imageIndicator.enabled)
@@ -58,7 +58,7 @@ public class AmmoUI : MonoBehaviour
                 }
                 else if (instance.tmpText != null)
                 {
-                    instance.tmpText.text = (amount == 0 ? "<color=red>" : string.Empty) + amount + (amount == 0 ? "</color>" : string.Empty) + "<size=7>/" + a + "</size>";
+                    instance.tmpText.text = (amount == 0 ? "<color=red>" : string.Empty) + amount + (amount == 0 ? "</color>" : string.Empty) + "<size=7>/" + maxAmmo + "</size>";
                 }
 
                 // Stops any running fill tween so two tweens never drive the bar at once.
@@ -72,7 +72,7 @@ public class AmmoUI : MonoBehaviour
                     else
                     {
                         // Fill is the fraction left, e.g. 3 of 6 tweens to 0.5 over 0.25 seconds.
-                        instance.imageIndicator.DOFillAmount((1f * amount) / (1f * CPlayerManager.myPlayer.maxAmmo), 0.25f);
+                        instance.imageIndicator.DOFillAmount((float)amount / CPlayerManager.myPlayer.maxAmmo, 0.25f);
                     }
                 }
             }
