@@ -167,7 +167,7 @@ public class BoxBot : Pathfinding
                 movement = movement.normalized;
 
                 // After normalizing, the speed is 4 units per second.
-                charControl.Move((movement) * Time.deltaTime * 4);
+                charControl.Move(movement * Time.deltaTime * 4);
                 Quaternion rot = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(movement, Vector3.up), 6 * Time.deltaTime);
                 // Only yaw is kept, so the cube stays upright.
                 transform.rotation = Quaternion.Euler(0, rot.eulerAngles.y, 0);
@@ -187,16 +187,16 @@ public class BoxBot : Pathfinding
 
         Vector3 capsuleBottom = transform.position + charControl.center;
 
-        RaycastHit Hit;
+        RaycastHit hit;
 
-        if (Physics.CapsuleCast(capsuleBottom, capsuleBottom, (float)charControl.radius * 0.95f, -transform.up, out Hit, 0.33f, groundLayers))
+        if (Physics.CapsuleCast(capsuleBottom, capsuleBottom, charControl.radius * 0.95f, -transform.up, out hit, 0.33f, groundLayers))
         {
             isGrounded = true;
-            m_GroundNormal = Hit.normal;
+            m_GroundNormal = hit.normal;
         }
-        else if (Physics.CapsuleCast(capsuleBottom, capsuleBottom, (float)charControl.radius * 0.95f, -transform.up, out Hit, 0.33f))
+        else if (Physics.CapsuleCast(capsuleBottom, capsuleBottom, charControl.radius * 0.95f, -transform.up, out hit, 0.33f))
         {
-            if (Hit.collider.gameObject.layer != groundLayers || ((Hit.collider.gameObject) && (Hit.collider.gameObject != gameObject)))
+            if (hit.collider.gameObject.layer != groundLayers || (hit.collider.gameObject && hit.collider.gameObject != gameObject))
             {
                 isGrounded = false;
             }
@@ -241,7 +241,7 @@ public class BoxBot : Pathfinding
     {
         pathMover = false;
         // The wait is one tile's travel time, e.g. Tilesize 1 at speed 4 gives 0.25 s.
-        yield return Time.time + 1 * Pathfinder.Instance.Tilesize / speed;
+        yield return Time.time + Pathfinder.Instance.Tilesize / speed;
 
         if (Path.Count > 0)
         {
