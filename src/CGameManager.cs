@@ -254,14 +254,10 @@ public class CGameManager : Photon.MonoBehaviour
 		{
 			if (PhotonNetwork.room.customProperties.ContainsKey("box" + BoxRandomizer.randomizers[i].ID))
 			{
-				object boxNum = PhotonNetwork.room.customProperties["box" + BoxRandomizer.randomizers[i].ID];
-
-				int boxNumInt = (int)boxNum;
+				int boxNum = (int)PhotonNetwork.room.customProperties["box" + BoxRandomizer.randomizers[i].ID];
 				
 				
-				bool optionChanged = BoxRandomizer.SetOptionByID(BoxRandomizer.randomizers[i].ID, boxNumInt);
-				
-				if (optionChanged == true)
+				if (BoxRandomizer.SetOptionByID(BoxRandomizer.randomizers[i].ID, boxNum))
 				{
 					combine = true;
 				}
@@ -269,7 +265,7 @@ public class CGameManager : Photon.MonoBehaviour
 			}	
 		}
 		
-		if (combine == true)
+		if (combine)
 		{
 			
 			if(RuntimeMeshBatcherController.instance.initCombined){
@@ -443,7 +439,7 @@ public class CGameManager : Photon.MonoBehaviour
 			{
 				float restartDelay = 15f;
 				
-				if (RemainingSeconds < -1f * restartDelay) {
+				if (RemainingSeconds < -restartDelay) {
 					timerUI.text = "Restarting!";
 					if (PhotonNetwork.isMasterClient) {
 						PhotonNetwork.LoadLevel("Reload");
@@ -720,7 +716,7 @@ public class CGameManager : Photon.MonoBehaviour
 			
 			// Negating CompareTo sorts by score descending. List.Sort is not stable, so tied
 			// players may swap rows between refreshes.
-			sortedPlayers.Sort((s1, s2) => -1 * s1.Score.CompareTo(s2.Score));
+			sortedPlayers.Sort((s1, s2) => -s1.Score.CompareTo(s2.Score));
 			
 			Get.Clear(Instance.scorePingsBuilder, false);
 		
