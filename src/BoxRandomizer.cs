@@ -37,11 +37,11 @@ public class BoxRandomizer : MonoBehaviour
     /// </summary>
     public static bool SetOptionByID(int id, int option)
     {
-        for (int a = 0; a < randomizers.Count; a++)
+        for (int i = 0; i < randomizers.Count; i++)
         {
-            if (randomizers[a].ID == id)
+            if (randomizers[i].ID == id)
             {
-                return randomizers[a].SetOption(option);
+                return randomizers[i].SetOption(option);
             }
         }
         return false;
@@ -61,9 +61,9 @@ public class BoxRandomizer : MonoBehaviour
         if (option < 0) { return false; }
         chosenOption = option;
 
-        for (int a = 0; a < Options.Length; a++)
+        for (int i = 0; i < Options.Length; i++)
         {
-            Options[a].gameObject.SetActive(a == option);
+            Options[i].gameObject.SetActive(i == option);
         }
 
         return true;

@@ -23,15 +23,15 @@ public class Command : Attribute
     {
         get
         {
-            int a = 0;
-            for (int b = 0; b < Params.Count; b++)
+            int count = 0;
+            for (int i = 0; i < Params.Count; i++)
             {
-                if (!Params[b].IsOptional)
+                if (!Params[i].IsOptional)
                 {
-                    a++;
+                    count++;
                 }
             }
-            return a;
+            return count;
         }
     }
 
